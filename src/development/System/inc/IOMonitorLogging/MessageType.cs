@@ -1,0 +1,9 @@
+namespace Agilent.TMFramework.InstrumentIO.Tracing
+{
+	internal enum MessageType
+	{
+		TransactionInvokeStart,
+		TransactionInvokeEnd,
+		TransactionInvokeException
+	}
+}
