@@ -23,9 +23,8 @@ namespace Agilent.TMFramework.InstrumentIO.Tracing
 			reader.LoadFromFile(path);
 		}
 
-		private static string Row(LogMessage message, int index)
+		internal static string Row(ListViewItem item)
 		{
-			ListViewItem item = ((LogParameter)message.Parameters[index]).GetParameterListViewItem();
 			return item.Text + "|" + item.SubItems[1].Text + "|" + item.SubItems[2].Text + "|" + item.SubItems[3].Text;
 		}
 
@@ -46,9 +45,9 @@ namespace Agilent.TMFramework.InstrumentIO.Tracing
 		{
 			Load(SamplePath);
 
-			Assert.Equal("|vi|in: ViSession|1", Row((LogMessage)m_messages[0], 0));
-			Assert.Equal("Buffer|buf|in: ViByte_Array|*IDN?\\x0A", Row((LogMessage)m_messages[0], 1));
-			Assert.Equal("Array|buf32|in: ViUInt32[]|16......", Row((LogMessage)m_messages[2], 2));
+			Assert.Equal("|vi|in: ViSession|1", Row(((LogParameter)((LogMessage)m_messages[0]).Parameters[0]).GetParameterListViewItem()));
+			Assert.Equal("Buffer|buf|in: ViByte_Array|*IDN?\\x0A", Row(((LogParameter)((LogMessage)m_messages[0]).Parameters[1]).GetParameterListViewItem()));
+			Assert.Equal("Array|buf32|in: ViUInt32[]|16......", Row(((LogParameter)((LogMessage)m_messages[2]).Parameters[2]).GetParameterListViewItem()));
 		}
 
 		[Fact]
