@@ -33,6 +33,8 @@ namespace Agilent.TMFramework.InstrumentIO.Tracing
 
 			Assert.Contains("|retCount|out: ViUInt32|6\n", SelectMessage(form, 0));
 			Assert.Contains("|length|inout: ViInt32/ViInt32|2\n", SelectMessage(form, 2));
+			Assert.Contains("|count|inout: ViUInt32/ViUInt32|\n", SelectMessage(form, 2));
+			Assert.Contains("|count|out: ViUInt32|\n", SelectMessage(form, 3));
 		}
 
 		[Fact]

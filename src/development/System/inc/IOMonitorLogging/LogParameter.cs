@@ -365,11 +365,11 @@ namespace Agilent.TMFramework.InstrumentIO.Tracing
 
 			if(displayOut)
 				if((IsOutParam)||(IsMergedOutParam))
-					if(!IsBufferOut)
+					if((!IsBufferOut) && (ValuesOut.Length>0))
 						return ValuesOut[0];
 
 			if(display_in)
-				if( (IsInParam) && (!IsBufferIn) )
+				if( (IsInParam) && (!IsBufferIn) && (ValuesIn.Length>0) )
 					return ValuesIn[0];
 
 			return "";
