@@ -47,7 +47,6 @@ namespace Agilent.TMFramework.InstrumentIO.Tracing
 		{
 			string retStr = String.Empty;
 			bool headDone = false;
-			string name = String.Empty;
 			bool found = false;
 
 			while((!found) && (ReadWrapped(reader)))
@@ -88,15 +87,13 @@ namespace Agilent.TMFramework.InstrumentIO.Tracing
 
 		private static string ReadOuterXmlWrapped(XmlTextReader reader)
 		{
-			string eventEle = String.Empty;
-
 			try
 			{
-				return eventEle=reader.ReadOuterXml();
+				return reader.ReadOuterXml();
 			}
 			catch(System.Xml.XmlException)
 			{
-				return eventEle;
+				return String.Empty;
 			}
 			catch (Exception e)
 			{
